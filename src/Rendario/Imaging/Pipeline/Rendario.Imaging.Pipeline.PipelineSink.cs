@@ -1,0 +1,64 @@
+namespace Rendario.Imaging.Pipeline;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Diagnostics.CodeAnalysis;
+using System.CodeDom.Compiler;
+using System.Runtime.InteropServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+using PipelineLib;
+using Rendario.clr;
+using Rendario.Imaging.RawImage;
+using Rendario.Imaging.Spectrum;
+
+
+  public partial class PipelineSink : IDisposable
+  {
+    /// <summary>
+    /// Holds the native sink; SetIPipelineSink replaces it and frees the previous one.
+    /// </summary>
+    readonly global::Rendario.clr.PipelineSinkHandle m_pIGITPipelineSink;
+    /// <summary>
+    /// A zero pointer gives null rather than a wrapper around nothing, so callers must check the
+    /// result. Any non-zero value is wrapped without being checked.
+    /// </summary>
+    unsafe public static Rendario.Imaging.Pipeline.PipelineSink FromIPipelineSinkPtr(System.IntPtr pItf)
+    {
+      Rendario.Imaging.Pipeline.PipelineSink result;
+      if ((void*) pItf == null)
+      {
+        result = null;
+        return result;
+      }
+      result = new Rendario.Imaging.Pipeline.PipelineSink(pItf);
+      return result;
+    }
+    unsafe internal void SetIPipelineSink(IPipelineSink* pIPipelineSink)
+    {
+      // Frees the previous sink after taking the new one, so the old pointer must not be used
+      // after this call.
+      m_pIGITPipelineSink.op_Assign(pIPipelineSink);
+      GC.KeepAlive(this);
+    }
+    public void Touch()
+    {
+    }
+    [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    {
+      // Native handles are freed only on explicit disposal, not from a finalizer.
+      if (A_0)
+      {
+        m_pIGITPipelineSink.Dispose();
+      }
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+  }

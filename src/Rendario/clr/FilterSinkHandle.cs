@@ -1,0 +1,53 @@
+namespace Rendario.clr;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+using static Module1;
+
+  /// <summary>
+  /// Owns the native filter sink. Its release passes a size of 120 to delete, while the other
+  /// native handles pass 4.
+  /// </summary>
+  internal unsafe class FilterSinkHandle : IDisposable
+  {
+    unsafe private Rendario.Imaging.Pipeline.ae* m_p;
+    unsafe public FilterSinkHandle(Rendario.Imaging.Pipeline.ae* p)
+    {
+      m_p = p;
+    }
+    [SpecialName()]
+    unsafe public static Rendario.Imaging.Pipeline.ae* op_MemberSelection(FilterSinkHandle p) => p.m_p;
+    unsafe private void Release()
+    {
+      Rendario.Imaging.Pipeline.ae* p = m_p;
+      if (p != null)
+      {
+        // oa runs before delete, so the object is still allocated while oa works on it.
+        oa(p);
+        delete((void*)(p), 120uL);
+      }
+      // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
+      m_p = null;
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      if (A_0)
+      {
+        Release();
+        return;
+      }
+      Release();
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+  }

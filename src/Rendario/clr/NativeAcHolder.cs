@@ -1,0 +1,37 @@
+namespace Rendario.clr;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+
+
+  /// <summary>
+  /// Ties the filter's native handle to a disposable managed owner; disposing it releases the
+  /// handle.
+  /// </summary>
+  internal unsafe class NativeAcHolder : IDisposable
+  {
+    private readonly global::Rendario.clr.NativeAcHandle m_pp;
+    public void Touch()
+    {
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      // The handle is released only on explicit disposal, not from a finalizer.
+      if (A_0)
+      {
+        m_pp.Dispose();
+      }
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+  }

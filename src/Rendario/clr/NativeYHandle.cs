@@ -1,0 +1,63 @@
+namespace Rendario.clr;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+using static Module1;
+
+  /// <summary>
+  /// Owns one native ATL.y pointer; Release frees it through og and delete, and Swap hands it to
+  /// another holder without freeing it.
+  /// </summary>
+  internal unsafe class NativeYHandle : IDisposable
+  {
+    unsafe private ATL.y* m_p;
+    unsafe private void Release()
+    {
+      ATL.y* p = m_p;
+      if (p != null)
+      {
+        // og runs before delete, so the object is still allocated while og works on it.
+        og(p);
+        delete((void*)(p), 4uL);
+      }
+      // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
+      m_p = null;
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      if (A_0)
+      {
+        Release();
+        return;
+      }
+      Release();
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+    unsafe public NativeYHandle(ATL.y* p)
+    {
+      m_p = p;
+    }
+    [SpecialName()]
+    unsafe public static ATL.y* op_MemberSelection(NativeYHandle p) => p.m_p;
+    /// <summary>
+    /// Swap only exchanges pointers, so neither object is freed; each holder later releases
+    /// whatever it ends up with.
+    /// </summary>
+    unsafe public void Swap(NativeYHandle rhs)
+    {
+      ATL.y* p = m_p;
+      m_p = rhs.m_p;
+      rhs.m_p = p;
+    }
+  }

@@ -1,0 +1,65 @@
+namespace Rendario.clr;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+
+
+  internal unsafe partial class PipelineSinkHandle : IDisposable
+  {
+    /// <summary>
+    /// Owns the native sink wrapper; op_Assign replaces it and frees the old one.
+    /// </summary>
+    private readonly global::Rendario.clr.NativeUHandle m_pp;
+    public void Touch()
+    {
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      if (A_0)
+      {
+        m_pp.Dispose();
+      }
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+    [SpecialName()]
+    unsafe public PipelineSinkHandle op_Assign(PipelineLib.IPipelineSink* p)
+    {
+      PipelineSinkHandle gVar = new PipelineSinkHandle(p);
+      bool flag = false;
+      PipelineSinkHandle result = default;
+      try
+      {
+        result = gVar;
+        // After this, this holder has p and gVar has the old pointer.
+        gVar.Swap(this);
+        flag = true;
+      }
+      finally
+      {
+        if (!flag)
+        {
+          result.Dispose();
+        }
+      }
+      // Frees the old pointer, or nothing if this holder was empty.
+      gVar.Dispose();
+      GC.KeepAlive(this);
+      return this;
+    }
+    unsafe public void Swap(PipelineSinkHandle gp)
+    {
+      m_pp.Swap(gp.m_pp);
+      GC.KeepAlive(this);
+    }
+  }

@@ -1,0 +1,65 @@
+namespace Rendario.clr;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+
+
+  internal unsafe partial class PipelineSinksHandle : IDisposable
+  {
+    /// <summary>
+    /// Owns the native sinks wrapper; op_Assign replaces it and frees the old one.
+    /// </summary>
+    private readonly global::Rendario.clr.NativeWHandle m_pp;
+    public void Touch()
+    {
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      if (A_0)
+      {
+        m_pp.Dispose();
+      }
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+    [SpecialName()]
+    unsafe public PipelineSinksHandle op_Assign(PipelineLib.IPipelineSinks* p)
+    {
+      PipelineSinksHandle iVar = new PipelineSinksHandle(p);
+      bool flag = false;
+      PipelineSinksHandle result = default;
+      try
+      {
+        result = iVar;
+        // After this, this holder has p and iVar has the old pointer.
+        iVar.Swap(this);
+        flag = true;
+      }
+      finally
+      {
+        if (!flag)
+        {
+          result.Dispose();
+        }
+      }
+      // Frees the old pointer, or nothing if this holder was empty.
+      iVar.Dispose();
+      GC.KeepAlive(this);
+      return this;
+    }
+    unsafe public void Swap(PipelineSinksHandle gp)
+    {
+      m_pp.Swap(gp.m_pp);
+      GC.KeepAlive(this);
+    }
+  }

@@ -1,0 +1,69 @@
+namespace Rendario.clr;
+
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using Rendario.Imaging.RawImage;
+using Rendario.Imaging.Spectrum;
+using System.Runtime.Versioning;
+
+
+
+  internal unsafe partial class PipelineSourceHandle : IDisposable
+  {
+    /// <summary>
+    /// Owns the native source wrapper; op_Assign replaces it and frees the old one.
+    /// </summary>
+    private readonly global::Rendario.clr.NativeYHandle m_pp;
+    public void Touch()
+    {
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      if (A_0)
+      {
+        m_pp.Dispose();
+      }
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+    [SpecialName()]
+    unsafe public PipelineSourceHandle op_Assign(PipelineLib.IPipelineSource* p)
+    {
+      PipelineSourceHandle kVar = new PipelineSourceHandle(p);
+      bool flag = false;
+      PipelineSourceHandle result = default;
+      try
+      {
+        result = kVar;
+        // After this, this holder has p and kVar has the old pointer, which is the one released
+        // below.
+        kVar.Swap(this);
+        flag = true;
+      }
+      finally
+      {
+        if (!flag)
+        {
+          result.Dispose();
+        }
+      }
+      // Frees the old pointer, or nothing if this holder was empty.
+      kVar.Dispose();
+      GC.KeepAlive(this);
+      return this;
+    }
+    unsafe public void Swap(PipelineSourceHandle gp)
+    {
+      m_pp.Swap(gp.m_pp);
+      GC.KeepAlive(this);
+    }
+  }

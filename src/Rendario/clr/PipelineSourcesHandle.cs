@@ -1,0 +1,66 @@
+namespace Rendario.clr;
+
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+
+using ATL;
+using System.Runtime.Versioning;
+
+
+
+  internal unsafe partial class PipelineSourcesHandle : IDisposable
+  {
+    /// <summary>
+    /// Owns the native sources wrapper; op_Assign replaces it and frees the old one.
+    /// </summary>
+    private readonly global::Rendario.clr.NativeAaHandle m_pp;
+    public void Touch()
+    {
+    }
+    [HandleProcessCorruptedStateExceptions()]
+    protected virtual void Dispose(bool A_0)
+    {
+      if (A_0)
+      {
+        m_pp.Dispose();
+      }
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      GC.KeepAlive(this);
+    }
+    [SpecialName()]
+    unsafe public PipelineSourcesHandle op_Assign(PipelineLib.IPipelineSources* p)
+    {
+      PipelineSourcesHandle mVar = new PipelineSourcesHandle(p);
+      bool flag = false;
+      PipelineSourcesHandle result = default;
+      try
+      {
+        result = mVar;
+        // After this, this holder has p and mVar has the old pointer, which is the one released
+        // below.
+        mVar.Swap(this);
+        flag = true;
+      }
+      finally
+      {
+        if (!flag)
+        {
+          result.Dispose();
+        }
+      }
+      // Frees the old pointer, or nothing if this holder was empty.
+      mVar.Dispose();
+      GC.KeepAlive(this);
+      return this;
+    }
+    unsafe public void Swap(PipelineSourcesHandle gp)
+    {
+      m_pp.Swap(gp.m_pp);
+      GC.KeepAlive(this);
+    }
+  }
