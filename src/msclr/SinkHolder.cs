@@ -1,8 +1,6 @@
 namespace msclr;
 
 using System;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 using Rendario.Imaging.Pipeline;
 
 

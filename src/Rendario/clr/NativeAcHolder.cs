@@ -16,6 +16,10 @@ using System.Runtime.Versioning;
   internal unsafe class NativeAcHolder : IDisposable
   {
     private readonly global::Rendario.clr.NativeAcHandle m_pp;
+    unsafe public NativeAcHolder(PipelineLib.IBlackAdderFilter* p)
+    {
+      m_pp = new global::Rendario.clr.NativeAcHandle(global::Module1.CComGITPtr<ATL.ac>(p));
+    }
     public void Touch()
     {
     }

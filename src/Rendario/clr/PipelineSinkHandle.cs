@@ -15,6 +15,10 @@ using System.Runtime.Versioning;
     /// Owns the native sink wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
     private readonly global::Rendario.clr.NativeUHandle m_pp;
+    unsafe public PipelineSinkHandle(PipelineLib.IPipelineSink* p)
+    {
+      m_pp = new global::Rendario.clr.NativeUHandle(global::Module1.CComGITPtr<ATL.u>(p));
+    }
     public void Touch()
     {
     }

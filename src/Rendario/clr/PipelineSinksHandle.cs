@@ -15,6 +15,10 @@ using System.Runtime.Versioning;
     /// Owns the native sinks wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
     private readonly global::Rendario.clr.NativeWHandle m_pp;
+    unsafe public PipelineSinksHandle(PipelineLib.IPipelineSinks* p)
+    {
+      m_pp = new global::Rendario.clr.NativeWHandle(global::Module1.CComGITPtr<ATL.w>(p));
+    }
     public void Touch()
     {
     }

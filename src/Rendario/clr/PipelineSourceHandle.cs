@@ -6,8 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 
 using ATL;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 using System.Runtime.Versioning;
 
 
@@ -18,6 +16,10 @@ using System.Runtime.Versioning;
     /// Owns the native source wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
     private readonly global::Rendario.clr.NativeYHandle m_pp;
+    unsafe public PipelineSourceHandle(PipelineLib.IPipelineSource* p)
+    {
+      m_pp = new global::Rendario.clr.NativeYHandle(global::Module1.CComGITPtr<ATL.y>(p));
+    }
     public void Touch()
     {
     }

@@ -15,6 +15,10 @@ using System.Runtime.Versioning;
     /// Owns the native sources wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
     private readonly global::Rendario.clr.NativeAaHandle m_pp;
+    unsafe public PipelineSourcesHandle(PipelineLib.IPipelineSources* p)
+    {
+      m_pp = new global::Rendario.clr.NativeAaHandle(global::Module1.CComGITPtr<ATL.aa>(p));
+    }
     public void Touch()
     {
     }

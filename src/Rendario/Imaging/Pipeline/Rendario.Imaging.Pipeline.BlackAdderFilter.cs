@@ -13,8 +13,6 @@ using System.Runtime.Versioning;
 
 using Rendario.clr;
 using PipelineLib;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 
 
   public partial class BlackAdderFilter : IDisposable
@@ -27,6 +25,17 @@ using Rendario.Imaging.Spectrum;
     readonly SinkHolder m_pipelineSink;
 
     readonly FilterSinkHandle m_pSink;
+
+    public unsafe BlackAdderFilter()
+    {
+      IBlackAdderFilter* pFilter = null;
+      Marshal.ThrowExceptionForHR(Engine.CreateBlackAdderFilter(&pFilter));
+      m_pIGITFilter = new global::Rendario.clr.NativeAcHolder(pFilter);
+      IPipelineSink* pInput = null;
+      Marshal.ThrowExceptionForHR(Engine.GetInput(pFilter, &pInput));
+      m_pipelineSink = new SinkHolder(PipelineSink.FromIPipelineSinkPtr((IntPtr)pInput));
+      m_pSink = new FilterSinkHandle(global::Module1.new_ae(this, pFilter));
+    }
 
     /// <summary>
     /// The returned sink is owned by this filter, so callers must not dispose it and must not use
@@ -209,6 +218,12 @@ using Rendario.Imaging.Spectrum;
         var p = ImageBufferChangedEvent != null || ImageDataChangedEvent != null || PatternDataBufferChangedEvent != null || PatternPixelEvent != null;
         GC.KeepAlive(this);
         return p;
+    }
+
+    unsafe void Subscribe()
+    {
+        Marshal.ThrowExceptionForHR(global::Module1.ng(FilterSinkHandle.op_MemberSelection(m_pSink)));
+        GC.KeepAlive(this);
     }
 
     unsafe void Unsubscribe()

@@ -11,8 +11,6 @@ using System.Runtime.Versioning;
 
 using PipelineLib;
 using Rendario.clr;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 
 
   public partial class PipelineSink : IDisposable
@@ -21,6 +19,10 @@ using Rendario.Imaging.Spectrum;
     /// Holds the native sink; SetIPipelineSink replaces it and frees the previous one.
     /// </summary>
     readonly global::Rendario.clr.PipelineSinkHandle m_pIGITPipelineSink;
+    unsafe private PipelineSink(System.IntPtr pItf)
+    {
+      m_pIGITPipelineSink = new global::Rendario.clr.PipelineSinkHandle((IPipelineSink*)pItf);
+    }
     /// <summary>
     /// A zero pointer gives null rather than a wrapper around nothing, so callers must check the
     /// result. Any non-zero value is wrapped without being checked.

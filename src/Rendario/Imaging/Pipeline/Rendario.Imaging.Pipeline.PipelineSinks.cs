@@ -11,8 +11,6 @@ using System.Runtime.Versioning;
 
 using PipelineLib;
 using Rendario.clr;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 
 
   public class PipelineSinks : IDisposable
@@ -21,6 +19,10 @@ using Rendario.Imaging.Spectrum;
     /// Holds the native sinks object; SetIPipelineSinks replaces it and frees the previous one.
     /// </summary>
     readonly global::Rendario.clr.PipelineSinksHandle m_pIGITPipelineSinks;
+    unsafe public PipelineSinks()
+    {
+      m_pIGITPipelineSinks = new global::Rendario.clr.PipelineSinksHandle(null);
+    }
     unsafe internal void SetIPipelineSinks(IPipelineSinks* pIPipelineSinks)
     {
       // The previous pointer is freed here, so it must not be used after this call.

@@ -11,8 +11,6 @@ using System.Runtime.Versioning;
 
 using PipelineLib;
 using Rendario.clr;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 
 
   public partial class PipelineSource : IDisposable
@@ -21,6 +19,10 @@ using Rendario.Imaging.Spectrum;
     /// Holds the native source; SetIPipelineSource replaces it and frees the previous one.
     /// </summary>
     readonly global::Rendario.clr.PipelineSourceHandle m_pIGITPipelineSource;
+    unsafe private PipelineSource(System.IntPtr pItf)
+    {
+      m_pIGITPipelineSource = new global::Rendario.clr.PipelineSourceHandle((IPipelineSource*)pItf);
+    }
     /// <summary>
     /// A zero pointer gives null rather than a wrapper around nothing, so callers must check the
     /// result. Any non-zero value is wrapped without being checked.

@@ -11,8 +11,6 @@ using System.Runtime.Versioning;
 
 using PipelineLib;
 using Rendario.clr;
-using Rendario.Imaging.RawImage;
-using Rendario.Imaging.Spectrum;
 
 
   public class PipelineSources : IDisposable
@@ -21,6 +19,10 @@ using Rendario.Imaging.Spectrum;
     /// Holds the native sources object; SetIPipelineSources replaces it and frees the previous one.
     /// </summary>
     readonly global::Rendario.clr.PipelineSourcesHandle m_pIGITPipelineSources;
+    unsafe public PipelineSources()
+    {
+      m_pIGITPipelineSources = new global::Rendario.clr.PipelineSourcesHandle(null);
+    }
     unsafe internal void SetIPipelineSources(IPipelineSources* pIPipelineSources)
     {
       // The previous pointer is freed here, so it must not be used after this call.

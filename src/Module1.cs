@@ -1,0 +1,101 @@
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+using ATL;
+using PipelineLib;
+using Rendario.Imaging.Pipeline;
+
+/// <summary>
+/// The assembly's native half: the global functions that the managed code calls.
+/// </summary>
+internal static unsafe class Module1
+{
+  internal static void delete(void* p, ulong size) => NativeMemory.Free(p);
+
+  internal static void uc(void* p) => NativeMemory.Free(p);
+
+  /// <summary>
+  /// Constructs a CComGITPtr holder (u, w, y, aa or ac): a non-null pointer is registered in the
+  /// global interface table, a null one leaves the cookie 0.
+  /// </summary>
+  internal static T* CComGITPtr<T>(void* p) where T : unmanaged
+  {
+    var pdwCookie = (uint*)NativeMemory.AllocZeroed((nuint)sizeof(T));
+    if (p != null)
+      Marshal.ThrowExceptionForHR(GlobalInterfaceTable.RegisterInterfaceInGlobal(p, pdwCookie));
+    return (T*)pdwCookie;
+  }
+
+  static void Revoke(uint dwCookie)
+  {
+    if (dwCookie != 0)
+      GlobalInterfaceTable.RevokeInterfaceFromGlobal(dwCookie);
+  }
+
+  internal static void oe(u* p) => Revoke(p->m_dwCookie);
+
+  internal static void of(w* p) => Revoke(p->m_dwCookie);
+
+  internal static void og(y* p) => Revoke(p->m_dwCookie);
+
+  internal static void oh(aa* p) => Revoke(p->m_dwCookie);
+
+  internal static void oi(ac* p) => Revoke(p->m_dwCookie);
+
+  internal static ae* new_ae(BlackAdderFilter filter, IBlackAdderFilter* pIFilter)
+  {
+    var p = (ae*)NativeMemory.AllocZeroed((nuint)sizeof(ae));
+    p->m_events.ImageBufferChanged = &ImageBufferChanged;
+    p->m_events.ImageDataChanged = &ImageDataChanged;
+    p->m_events.PatternDataBufferChanged = &PatternDataBufferChanged;
+    p->m_events.PatternPixel = &PatternPixel;
+    p->m_filter = GCHandle.ToIntPtr(GCHandle.Alloc(filter));
+    p->m_pIFilter = pIFilter;
+    return p;
+  }
+
+  /// <summary>
+  /// ~ae: ends an advise still held, so the pipeline never calls a freed sink, and lets the filter go.
+  /// </summary>
+  internal static void oa(ae* p)
+  {
+    if (p->m_dwCookie != 0)
+      nh(p);
+    GCHandle.FromIntPtr(p->m_filter).Free();
+  }
+
+  internal static int ng(ae* p) => Engine.Advise(p->m_pIFilter, &p->m_events, &p->m_dwCookie);
+
+  internal static int nh(ae* p)
+  {
+    int hr = Engine.Unadvise(p->m_pIFilter, p->m_dwCookie);
+    p->m_dwCookie = 0;
+    return hr;
+  }
+
+  static BlackAdderFilter Filter(_IBlackAdderFilterEvents* p) => (BlackAdderFilter)GCHandle.FromIntPtr(((ae*)p)->m_filter).Target;
+
+  static int ImageBufferChanged(_IBlackAdderFilterEvents* p)
+  {
+    Filter(p).OnImageBufferChanged();
+    return 0;
+  }
+
+  static int ImageDataChanged(_IBlackAdderFilterEvents* p, int x, int y, int width, int height, int frameNumber, bool endOfFrame)
+  {
+    Filter(p).OnImageDataChanged(new Rectangle(x, y, width, height), frameNumber, endOfFrame);
+    return 0;
+  }
+
+  static int PatternDataBufferChanged(_IBlackAdderFilterEvents* p)
+  {
+    Filter(p).OnPatternBufferChanged();
+    return 0;
+  }
+
+  static int PatternPixel(_IBlackAdderFilterEvents* p, int pixelValue, int x, int y, int frameNumber, bool endOfFrame)
+  {
+    Filter(p).OnPatternPixel(pixelValue, new Point(x, y), frameNumber, endOfFrame);
+    return 0;
+  }
+}
