@@ -15,32 +15,25 @@ internal static unsafe class Module1
   internal static void uc(void* p) => NativeMemory.Free(p);
 
   /// <summary>
-  /// Constructs a CComGITPtr holder (u, w, y, aa or ac): a non-null pointer is registered in the
-  /// global interface table, a null one leaves the cookie 0.
+  /// new CComGITPtr: a non-null pointer is registered in the global interface table, a null one
+  /// leaves the cookie 0.
   /// </summary>
-  internal static T* CComGITPtr<T>(void* p) where T : unmanaged
+  internal static CComGITPtr<T>* new_CComGITPtr<T>(T* p) where T : unmanaged
   {
-    var pdwCookie = (uint*)NativeMemory.AllocZeroed((nuint)sizeof(T));
+    var pGIT = (CComGITPtr<T>*)NativeMemory.AllocZeroed((nuint)sizeof(CComGITPtr<T>));
     if (p != null)
-      Marshal.ThrowExceptionForHR(GlobalInterfaceTable.RegisterInterfaceInGlobal(p, pdwCookie));
-    return (T*)pdwCookie;
+      Marshal.ThrowExceptionForHR(GlobalInterfaceTable.RegisterInterfaceInGlobal(p, &pGIT->m_dwCookie));
+    return pGIT;
   }
 
-  static void Revoke(uint dwCookie)
+  /// <summary>
+  /// ~CComGITPtr: revokes a non-zero cookie.
+  /// </summary>
+  internal static void destruct<T>(CComGITPtr<T>* p) where T : unmanaged
   {
-    if (dwCookie != 0)
-      GlobalInterfaceTable.RevokeInterfaceFromGlobal(dwCookie);
+    if (p->m_dwCookie != 0)
+      GlobalInterfaceTable.RevokeInterfaceFromGlobal(p->m_dwCookie);
   }
-
-  internal static void oe(u* p) => Revoke(p->m_dwCookie);
-
-  internal static void of(w* p) => Revoke(p->m_dwCookie);
-
-  internal static void og(y* p) => Revoke(p->m_dwCookie);
-
-  internal static void oh(aa* p) => Revoke(p->m_dwCookie);
-
-  internal static void oi(ac* p) => Revoke(p->m_dwCookie);
 
   internal static ae* new_ae(BlackAdderFilter filter, IBlackAdderFilter* pIFilter)
   {

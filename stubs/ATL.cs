@@ -1,14 +1,10 @@
-// Stand-in for ATL's CComGITPtr holders and for COM's global interface table, which this machine
-// does not have. Each holder keeps the cookie of one interface registered in the table.
+// Stand-in for ATL's CComGITPtr and for COM's global interface table, which this machine
+// does not have. Each CComGITPtr keeps the cookie of one interface registered in the table.
 namespace ATL;
 
 using System.Collections.Generic;
 
-public struct u { public uint m_dwCookie; }
-public struct w { public uint m_dwCookie; }
-public struct y { public uint m_dwCookie; }
-public struct aa { public uint m_dwCookie; }
-public struct ac { public uint m_dwCookie; }
+public struct CComGITPtr<T> { public uint m_dwCookie; }
 
 /// <summary>
 /// The process-wide table: each registered interface pointer gets a cookie until it is revoked.

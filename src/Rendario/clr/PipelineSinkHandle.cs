@@ -14,10 +14,10 @@ using System.Runtime.Versioning;
     /// <summary>
     /// Owns the native sink wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
-    private readonly global::Rendario.clr.NativeUHandle m_pp;
+    private readonly global::Rendario.clr.NativePipelineSinkHandle m_pp;
     unsafe public PipelineSinkHandle(PipelineLib.IPipelineSink* p)
     {
-      m_pp = new global::Rendario.clr.NativeUHandle(global::Module1.CComGITPtr<ATL.u>(p));
+      m_pp = new global::Rendario.clr.NativePipelineSinkHandle(global::Module1.new_CComGITPtr(p));
     }
     public void Touch()
     {

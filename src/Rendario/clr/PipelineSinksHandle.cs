@@ -14,10 +14,10 @@ using System.Runtime.Versioning;
     /// <summary>
     /// Owns the native sinks wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
-    private readonly global::Rendario.clr.NativeWHandle m_pp;
+    private readonly global::Rendario.clr.NativePipelineSinksHandle m_pp;
     unsafe public PipelineSinksHandle(PipelineLib.IPipelineSinks* p)
     {
-      m_pp = new global::Rendario.clr.NativeWHandle(global::Module1.CComGITPtr<ATL.w>(p));
+      m_pp = new global::Rendario.clr.NativePipelineSinksHandle(global::Module1.new_CComGITPtr(p));
     }
     public void Touch()
     {

@@ -15,10 +15,10 @@ using System.Runtime.Versioning;
     /// <summary>
     /// Owns the native source wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
-    private readonly global::Rendario.clr.NativeYHandle m_pp;
+    private readonly global::Rendario.clr.NativePipelineSourceHandle m_pp;
     unsafe public PipelineSourceHandle(PipelineLib.IPipelineSource* p)
     {
-      m_pp = new global::Rendario.clr.NativeYHandle(global::Module1.CComGITPtr<ATL.y>(p));
+      m_pp = new global::Rendario.clr.NativePipelineSourceHandle(global::Module1.new_CComGITPtr(p));
     }
     public void Touch()
     {

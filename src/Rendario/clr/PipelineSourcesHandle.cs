@@ -14,10 +14,10 @@ using System.Runtime.Versioning;
     /// <summary>
     /// Owns the native sources wrapper; op_Assign replaces it and frees the old one.
     /// </summary>
-    private readonly global::Rendario.clr.NativeAaHandle m_pp;
+    private readonly global::Rendario.clr.NativePipelineSourcesHandle m_pp;
     unsafe public PipelineSourcesHandle(PipelineLib.IPipelineSources* p)
     {
-      m_pp = new global::Rendario.clr.NativeAaHandle(global::Module1.CComGITPtr<ATL.aa>(p));
+      m_pp = new global::Rendario.clr.NativePipelineSourcesHandle(global::Module1.new_CComGITPtr(p));
     }
     public void Touch()
     {

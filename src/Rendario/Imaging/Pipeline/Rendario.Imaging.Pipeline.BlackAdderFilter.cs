@@ -20,7 +20,7 @@ using PipelineLib;
     /// <summary>
     /// The native filter is disposed last, after the sink objects that may still refer to it.
     /// </summary>
-    readonly global::Rendario.clr.NativeAcHolder m_pIGITFilter;
+    readonly global::Rendario.clr.FilterHandle m_pIGITFilter;
 
     readonly SinkHolder m_pipelineSink;
 
@@ -30,7 +30,7 @@ using PipelineLib;
     {
       IBlackAdderFilter* pFilter = null;
       Marshal.ThrowExceptionForHR(Engine.CreateBlackAdderFilter(&pFilter));
-      m_pIGITFilter = new global::Rendario.clr.NativeAcHolder(pFilter);
+      m_pIGITFilter = new global::Rendario.clr.FilterHandle(pFilter);
       IPipelineSink* pInput = null;
       Marshal.ThrowExceptionForHR(Engine.GetInput(pFilter, &pInput));
       m_pipelineSink = new SinkHolder(PipelineSink.FromIPipelineSinkPtr((IntPtr)pInput));

@@ -10,19 +10,19 @@ using System.Runtime.Versioning;
 using static Module1;
 
   /// <summary>
-  /// Owns one native ATL.aa pointer; Release frees it through oh and delete, and Swap hands it to
-  /// another holder without freeing it.
+  /// Owns one native CComGITPtr of IPipelineSource; Release frees it through destruct and delete, and Swap
+  /// hands it to another holder without freeing it.
   /// </summary>
-  internal unsafe class NativeAaHandle : IDisposable
+  internal unsafe class NativePipelineSourceHandle : IDisposable
   {
-    unsafe private ATL.aa* m_p;
+    unsafe private ATL.CComGITPtr<PipelineLib.IPipelineSource>* m_p;
     unsafe private void Release()
     {
-      ATL.aa* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSource>* p = m_p;
       if (p != null)
       {
-        // oh runs before delete, so the object is still allocated while oh works on it.
-        oh(p);
+        // destruct runs before delete, so the object is still allocated while destruct works on it.
+        destruct(p);
         delete((void*)(p), 4uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
@@ -44,19 +44,19 @@ using static Module1;
       GC.SuppressFinalize(this);
       GC.KeepAlive(this);
     }
-    unsafe public NativeAaHandle(ATL.aa* p)
+    unsafe public NativePipelineSourceHandle(ATL.CComGITPtr<PipelineLib.IPipelineSource>* p)
     {
       m_p = p;
     }
     [SpecialName()]
-    unsafe public static ATL.aa* op_MemberSelection(NativeAaHandle p) => p.m_p;
+    unsafe public static ATL.CComGITPtr<PipelineLib.IPipelineSource>* op_MemberSelection(NativePipelineSourceHandle p) => p.m_p;
     /// <summary>
     /// Swap only exchanges pointers, so neither object is freed; each holder later releases
     /// whatever it ends up with.
     /// </summary>
-    unsafe public void Swap(NativeAaHandle rhs)
+    unsafe public void Swap(NativePipelineSourceHandle rhs)
     {
-      ATL.aa* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSource>* p = m_p;
       m_p = rhs.m_p;
       rhs.m_p = p;
     }

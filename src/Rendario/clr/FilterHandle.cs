@@ -13,12 +13,12 @@ using System.Runtime.Versioning;
   /// Ties the filter's native handle to a disposable managed owner; disposing it releases the
   /// handle.
   /// </summary>
-  internal unsafe class NativeAcHolder : IDisposable
+  internal unsafe class FilterHandle : IDisposable
   {
-    private readonly global::Rendario.clr.NativeAcHandle m_pp;
-    unsafe public NativeAcHolder(PipelineLib.IBlackAdderFilter* p)
+    private readonly global::Rendario.clr.NativeFilterHandle m_pp;
+    unsafe public FilterHandle(PipelineLib.IBlackAdderFilter* p)
     {
-      m_pp = new global::Rendario.clr.NativeAcHandle(global::Module1.CComGITPtr<ATL.ac>(p));
+      m_pp = new global::Rendario.clr.NativeFilterHandle(global::Module1.new_CComGITPtr(p));
     }
     public void Touch()
     {

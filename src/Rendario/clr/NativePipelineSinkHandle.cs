@@ -10,19 +10,19 @@ using System.Runtime.Versioning;
 using static Module1;
 
   /// <summary>
-  /// Owns one native ATL.w pointer; Release frees it through of and delete, and Swap hands it to
-  /// another holder without freeing it.
+  /// Owns one native CComGITPtr of IPipelineSink; Release frees it through destruct and delete, and Swap
+  /// hands it to another holder without freeing it.
   /// </summary>
-  internal unsafe class NativeWHandle : IDisposable
+  internal unsafe class NativePipelineSinkHandle : IDisposable
   {
-    unsafe private ATL.w* m_p;
+    unsafe private ATL.CComGITPtr<PipelineLib.IPipelineSink>* m_p;
     unsafe private void Release()
     {
-      ATL.w* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSink>* p = m_p;
       if (p != null)
       {
-        // of runs before delete, so the object is still allocated while of works on it.
-        of(p);
+        // destruct runs before delete, so the object is still allocated while destruct works on it.
+        destruct(p);
         delete((void*)(p), 4uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
@@ -44,19 +44,19 @@ using static Module1;
       GC.SuppressFinalize(this);
       GC.KeepAlive(this);
     }
-    unsafe public NativeWHandle(ATL.w* p)
+    unsafe public NativePipelineSinkHandle(ATL.CComGITPtr<PipelineLib.IPipelineSink>* p)
     {
       m_p = p;
     }
     [SpecialName()]
-    unsafe public static ATL.w* op_MemberSelection(NativeWHandle p) => p.m_p;
+    unsafe public static ATL.CComGITPtr<PipelineLib.IPipelineSink>* op_MemberSelection(NativePipelineSinkHandle p) => p.m_p;
     /// <summary>
     /// Swap only exchanges pointers, so neither object is freed; each holder later releases
     /// whatever it ends up with.
     /// </summary>
-    unsafe public void Swap(NativeWHandle rhs)
+    unsafe public void Swap(NativePipelineSinkHandle rhs)
     {
-      ATL.w* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSink>* p = m_p;
       m_p = rhs.m_p;
       rhs.m_p = p;
     }

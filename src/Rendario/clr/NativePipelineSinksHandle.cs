@@ -10,19 +10,19 @@ using System.Runtime.Versioning;
 using static Module1;
 
   /// <summary>
-  /// Owns one native ATL.y pointer; Release frees it through og and delete, and Swap hands it to
-  /// another holder without freeing it.
+  /// Owns one native CComGITPtr of IPipelineSinks; Release frees it through destruct and delete, and Swap
+  /// hands it to another holder without freeing it.
   /// </summary>
-  internal unsafe class NativeYHandle : IDisposable
+  internal unsafe class NativePipelineSinksHandle : IDisposable
   {
-    unsafe private ATL.y* m_p;
+    unsafe private ATL.CComGITPtr<PipelineLib.IPipelineSinks>* m_p;
     unsafe private void Release()
     {
-      ATL.y* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSinks>* p = m_p;
       if (p != null)
       {
-        // og runs before delete, so the object is still allocated while og works on it.
-        og(p);
+        // destruct runs before delete, so the object is still allocated while destruct works on it.
+        destruct(p);
         delete((void*)(p), 4uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
@@ -44,19 +44,19 @@ using static Module1;
       GC.SuppressFinalize(this);
       GC.KeepAlive(this);
     }
-    unsafe public NativeYHandle(ATL.y* p)
+    unsafe public NativePipelineSinksHandle(ATL.CComGITPtr<PipelineLib.IPipelineSinks>* p)
     {
       m_p = p;
     }
     [SpecialName()]
-    unsafe public static ATL.y* op_MemberSelection(NativeYHandle p) => p.m_p;
+    unsafe public static ATL.CComGITPtr<PipelineLib.IPipelineSinks>* op_MemberSelection(NativePipelineSinksHandle p) => p.m_p;
     /// <summary>
     /// Swap only exchanges pointers, so neither object is freed; each holder later releases
     /// whatever it ends up with.
     /// </summary>
-    unsafe public void Swap(NativeYHandle rhs)
+    unsafe public void Swap(NativePipelineSinksHandle rhs)
     {
-      ATL.y* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSinks>* p = m_p;
       m_p = rhs.m_p;
       rhs.m_p = p;
     }

@@ -10,25 +10,25 @@ using System.Runtime.Versioning;
 using static Module1;
 
   /// <summary>
-  /// Owns one native ATL.ac pointer. It has no Swap, so the pointer passed to the constructor stays
-  /// with this holder until Release.
+  /// Owns one native CComGITPtr of IBlackAdderFilter. It has no Swap, so the pointer passed to the
+  /// constructor stays with this holder until Release.
   /// </summary>
-  internal unsafe class NativeAcHandle : IDisposable
+  internal unsafe class NativeFilterHandle : IDisposable
   {
-    unsafe private ATL.ac* m_p;
-    unsafe public NativeAcHandle(ATL.ac* p)
+    unsafe private ATL.CComGITPtr<PipelineLib.IBlackAdderFilter>* m_p;
+    unsafe public NativeFilterHandle(ATL.CComGITPtr<PipelineLib.IBlackAdderFilter>* p)
     {
       m_p = p;
     }
     [SpecialName()]
-    unsafe public static ATL.ac* op_MemberSelection(NativeAcHandle p) => p.m_p;
+    unsafe public static ATL.CComGITPtr<PipelineLib.IBlackAdderFilter>* op_MemberSelection(NativeFilterHandle p) => p.m_p;
     unsafe private void Release()
     {
-      ATL.ac* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IBlackAdderFilter>* p = m_p;
       if (p != null)
       {
-        // oi runs before delete, so the object is still allocated while oi works on it.
-        oi(p);
+        // destruct runs before delete, so the object is still allocated while destruct works on it.
+        destruct(p);
         delete((void*)(p), 4uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.

@@ -10,19 +10,19 @@ using System.Runtime.Versioning;
 using static Module1;
 
   /// <summary>
-  /// Owns one native ATL.u pointer; Release frees it through oe and delete, and Swap hands it to
-  /// another holder without freeing it.
+  /// Owns one native CComGITPtr of IPipelineSources; Release frees it through destruct and delete, and Swap
+  /// hands it to another holder without freeing it.
   /// </summary>
-  internal unsafe class NativeUHandle : IDisposable
+  internal unsafe class NativePipelineSourcesHandle : IDisposable
   {
-    unsafe private ATL.u* m_p;
+    unsafe private ATL.CComGITPtr<PipelineLib.IPipelineSources>* m_p;
     unsafe private void Release()
     {
-      ATL.u* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSources>* p = m_p;
       if (p != null)
       {
-        // oe runs before delete, so the object is still allocated while oe works on it.
-        oe(p);
+        // destruct runs before delete, so the object is still allocated while destruct works on it.
+        destruct(p);
         delete((void*)(p), 4uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
@@ -44,19 +44,19 @@ using static Module1;
       GC.SuppressFinalize(this);
       GC.KeepAlive(this);
     }
-    unsafe public NativeUHandle(ATL.u* p)
+    unsafe public NativePipelineSourcesHandle(ATL.CComGITPtr<PipelineLib.IPipelineSources>* p)
     {
       m_p = p;
     }
     [SpecialName()]
-    unsafe public static ATL.u* op_MemberSelection(NativeUHandle p) => p.m_p;
+    unsafe public static ATL.CComGITPtr<PipelineLib.IPipelineSources>* op_MemberSelection(NativePipelineSourcesHandle p) => p.m_p;
     /// <summary>
     /// Swap only exchanges pointers, so neither object is freed; each holder later releases
     /// whatever it ends up with.
     /// </summary>
-    unsafe public void Swap(NativeUHandle rhs)
+    unsafe public void Swap(NativePipelineSourcesHandle rhs)
     {
-      ATL.u* p = m_p;
+      ATL.CComGITPtr<PipelineLib.IPipelineSources>* p = m_p;
       m_p = rhs.m_p;
       rhs.m_p = p;
     }
