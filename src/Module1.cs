@@ -35,9 +35,9 @@ internal static unsafe class Module1
       GlobalInterfaceTable.RevokeInterfaceFromGlobal(p->m_dwCookie);
   }
 
-  internal static ae* new_ae(BlackAdderFilter filter, IBlackAdderFilter* pIFilter)
+  internal static FilterSink* new_FilterSink(BlackAdderFilter filter, IBlackAdderFilter* pIFilter)
   {
-    var p = (ae*)NativeMemory.AllocZeroed((nuint)sizeof(ae));
+    var p = (FilterSink*)NativeMemory.AllocZeroed((nuint)sizeof(FilterSink));
     p->m_events.ImageBufferChanged = &ImageBufferChanged;
     p->m_events.ImageDataChanged = &ImageDataChanged;
     p->m_events.PatternDataBufferChanged = &PatternDataBufferChanged;
@@ -48,25 +48,26 @@ internal static unsafe class Module1
   }
 
   /// <summary>
-  /// ~ae: ends an advise still held, so the pipeline never calls a freed sink, and lets the filter go.
+  /// ~FilterSink: ends an advise still held, so the pipeline never calls a freed sink, and lets the
+  /// filter go.
   /// </summary>
-  internal static void oa(ae* p)
+  internal static void destruct(FilterSink* p)
   {
     if (p->m_dwCookie != 0)
-      nh(p);
+      Unadvise(p);
     GCHandle.FromIntPtr(p->m_filter).Free();
   }
 
-  internal static int ng(ae* p) => Engine.Advise(p->m_pIFilter, &p->m_events, &p->m_dwCookie);
+  internal static int Advise(FilterSink* p) => Engine.Advise(p->m_pIFilter, &p->m_events, &p->m_dwCookie);
 
-  internal static int nh(ae* p)
+  internal static int Unadvise(FilterSink* p)
   {
     int hr = Engine.Unadvise(p->m_pIFilter, p->m_dwCookie);
     p->m_dwCookie = 0;
     return hr;
   }
 
-  static BlackAdderFilter Filter(_IBlackAdderFilterEvents* p) => (BlackAdderFilter)GCHandle.FromIntPtr(((ae*)p)->m_filter).Target;
+  static BlackAdderFilter Filter(_IBlackAdderFilterEvents* p) => (BlackAdderFilter)GCHandle.FromIntPtr(((FilterSink*)p)->m_filter).Target;
 
   static int ImageBufferChanged(_IBlackAdderFilterEvents* p)
   {

@@ -15,20 +15,20 @@ using static Module1;
   /// </summary>
   internal unsafe class FilterSinkHandle : IDisposable
   {
-    unsafe private Rendario.Imaging.Pipeline.ae* m_p;
-    unsafe public FilterSinkHandle(Rendario.Imaging.Pipeline.ae* p)
+    unsafe private Rendario.Imaging.Pipeline.FilterSink* m_p;
+    unsafe public FilterSinkHandle(Rendario.Imaging.Pipeline.FilterSink* p)
     {
       m_p = p;
     }
     [SpecialName()]
-    unsafe public static Rendario.Imaging.Pipeline.ae* op_MemberSelection(FilterSinkHandle p) => p.m_p;
+    unsafe public static Rendario.Imaging.Pipeline.FilterSink* op_MemberSelection(FilterSinkHandle p) => p.m_p;
     unsafe private void Release()
     {
-      Rendario.Imaging.Pipeline.ae* p = m_p;
+      Rendario.Imaging.Pipeline.FilterSink* p = m_p;
       if (p != null)
       {
-        // oa runs before delete, so the object is still allocated while oa works on it.
-        oa(p);
+        // destruct runs before delete, so the object is still allocated while destruct works on it.
+        destruct(p);
         delete((void*)(p), 120uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.

@@ -34,7 +34,7 @@ using PipelineLib;
       IPipelineSink* pInput = null;
       Marshal.ThrowExceptionForHR(Engine.GetInput(pFilter, &pInput));
       m_pipelineSink = new SinkHolder(PipelineSink.FromIPipelineSinkPtr((IntPtr)pInput));
-      m_pSink = new FilterSinkHandle(global::Module1.new_ae(this, pFilter));
+      m_pSink = new FilterSinkHandle(global::Module1.new_FilterSink(this, pFilter));
     }
 
     /// <summary>
@@ -222,7 +222,7 @@ using PipelineLib;
 
     unsafe void Subscribe()
     {
-        Marshal.ThrowExceptionForHR(global::Module1.ng(FilterSinkHandle.op_MemberSelection(m_pSink)));
+        Marshal.ThrowExceptionForHR(global::Module1.Advise(FilterSinkHandle.op_MemberSelection(m_pSink)));
         GC.KeepAlive(this);
     }
 
@@ -230,7 +230,7 @@ using PipelineLib;
     {
         // A failing HRESULT from the native call becomes a managed exception, which propagates out
         // of the event's remove accessor.
-        Marshal.ThrowExceptionForHR(global::Module1.nh(FilterSinkHandle.op_MemberSelection(m_pSink)));
+        Marshal.ThrowExceptionForHR(global::Module1.Unadvise(FilterSinkHandle.op_MemberSelection(m_pSink)));
         GC.KeepAlive(this);
     }
 

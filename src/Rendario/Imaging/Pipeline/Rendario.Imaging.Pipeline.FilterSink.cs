@@ -4,9 +4,9 @@ using PipelineLib;
 
   /// <summary>
   /// The native sink that the filter's notifications arrive at. The notification interface comes
-  /// first, so a pointer to ae is the sink pointer handed to Advise.
+  /// first, so a pointer to FilterSink is the sink pointer handed to Advise.
   /// </summary>
-  internal unsafe struct ae
+  internal unsafe struct FilterSink
   {
     public _IBlackAdderFilterEvents m_events;
     /// <summary>
