@@ -12,7 +12,7 @@ internal static unsafe class Module1
 {
   internal static void delete(void* p, ulong size) => NativeMemory.Free(p);
 
-  internal static void uc(void* p) => NativeMemory.Free(p);
+  internal static void delete_array(void* p) => NativeMemory.Free(p);
 
   /// <summary>
   /// new CComGITPtr: a non-null pointer is registered in the global interface table, a null one

@@ -7,14 +7,14 @@ using System;
 
 
   /// <summary>
-  /// Frees its native buffer through Module1.uc on disposal.
+  /// Frees its native buffer through Module1.delete_array on disposal.
   /// </summary>
   internal unsafe class NativeStringBuffer : context_node_base, IDisposable
   {
     sbyte* _ptr;
     unsafe private void FreeBuffer()
     {
-      Module1.uc((void*)_ptr);
+      Module1.delete_array(_ptr);
       GC.KeepAlive(this);
     }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
@@ -23,7 +23,7 @@ using System;
       // Both branches free the same buffer, so disposing and finalizing take the same action.
       if (A_0)
       {
-        Module1.uc((void*)_ptr);
+        Module1.delete_array(_ptr);
         GC.KeepAlive(this);
       }
       else
