@@ -23,7 +23,7 @@ using static Module1;
       {
         // destruct runs before delete, so the object is still allocated while destruct works on it.
         destruct(p);
-        delete((void*)(p), 4uL);
+        delete(p, 4uL);
       }
       // Clearing the pointer makes a second Release, and so a second Dispose, do nothing.
       m_p = null;

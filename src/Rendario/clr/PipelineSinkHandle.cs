@@ -41,10 +41,8 @@ using System.Runtime.Versioning;
     {
       PipelineSinkHandle gVar = new PipelineSinkHandle(p);
       bool flag = false;
-      PipelineSinkHandle result = default;
       try
       {
-        result = gVar;
         // After this, this holder has p and gVar has the old pointer.
         gVar.Swap(this);
         flag = true;
@@ -53,7 +51,7 @@ using System.Runtime.Versioning;
       {
         if (!flag)
         {
-          result.Dispose();
+          gVar.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.

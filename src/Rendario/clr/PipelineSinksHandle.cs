@@ -41,10 +41,8 @@ using System.Runtime.Versioning;
     {
       PipelineSinksHandle iVar = new PipelineSinksHandle(p);
       bool flag = false;
-      PipelineSinksHandle result = default;
       try
       {
-        result = iVar;
         // After this, this holder has p and iVar has the old pointer.
         iVar.Swap(this);
         flag = true;
@@ -53,7 +51,7 @@ using System.Runtime.Versioning;
       {
         if (!flag)
         {
-          result.Dispose();
+          iVar.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.

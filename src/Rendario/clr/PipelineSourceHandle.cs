@@ -42,10 +42,8 @@ using System.Runtime.Versioning;
     {
       PipelineSourceHandle kVar = new PipelineSourceHandle(p);
       bool flag = false;
-      PipelineSourceHandle result = default;
       try
       {
-        result = kVar;
         // After this, this holder has p and kVar has the old pointer, which is the one released
         // below.
         kVar.Swap(this);
@@ -55,7 +53,7 @@ using System.Runtime.Versioning;
       {
         if (!flag)
         {
-          result.Dispose();
+          kVar.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.

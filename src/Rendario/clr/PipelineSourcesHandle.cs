@@ -41,10 +41,8 @@ using System.Runtime.Versioning;
     {
       PipelineSourcesHandle mVar = new PipelineSourcesHandle(p);
       bool flag = false;
-      PipelineSourcesHandle result = default;
       try
       {
-        result = mVar;
         // After this, this holder has p and mVar has the old pointer, which is the one released
         // below.
         mVar.Swap(this);
@@ -54,7 +52,7 @@ using System.Runtime.Versioning;
       {
         if (!flag)
         {
-          result.Dispose();
+          mVar.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.

@@ -21,7 +21,7 @@ using static Module1;
             // The copy is allocated with StringToHGlobalUni, so it must be released with
             // FreeHGlobal, as Free does.
             _ip = Marshal.StringToHGlobalUni(_from_object);
-            *_to_object = (char*)((IntPtr)_ip).ToPointer();
+            *_to_object = (char*)_ip;
             GC.KeepAlive(this);
         }
 

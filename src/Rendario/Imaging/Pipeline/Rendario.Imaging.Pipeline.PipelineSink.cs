@@ -29,14 +29,9 @@ using Rendario.clr;
     /// </summary>
     unsafe public static Rendario.Imaging.Pipeline.PipelineSink FromIPipelineSinkPtr(System.IntPtr pItf)
     {
-      Rendario.Imaging.Pipeline.PipelineSink result;
-      if ((void*) pItf == null)
-      {
-        result = null;
-        return result;
-      }
-      result = new Rendario.Imaging.Pipeline.PipelineSink(pItf);
-      return result;
+      if (pItf == IntPtr.Zero)
+        return null;
+      return new Rendario.Imaging.Pipeline.PipelineSink(pItf);
     }
     unsafe internal void SetIPipelineSink(IPipelineSink* pIPipelineSink)
     {

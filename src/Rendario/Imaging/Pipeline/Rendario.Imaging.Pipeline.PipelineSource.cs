@@ -29,14 +29,9 @@ using Rendario.clr;
     /// </summary>
     unsafe public static Rendario.Imaging.Pipeline.PipelineSource FromIPipelineSourcePtr(System.IntPtr pItf)
     {
-      Rendario.Imaging.Pipeline.PipelineSource result;
-      if ((void*) pItf == null)
-      {
-        result = null;
-        return result;
-      }
-      result = new Rendario.Imaging.Pipeline.PipelineSource(pItf);
-      return result;
+      if (pItf == IntPtr.Zero)
+        return null;
+      return new Rendario.Imaging.Pipeline.PipelineSource(pItf);
     }
     unsafe internal void SetIPipelineSource(IPipelineSource* pIPipelineSource)
     {
