@@ -28,9 +28,9 @@ class SinkHolder : IDisposable
     }
 
     protected virtual
-    void Dispose(bool A_1)
+    void Dispose(bool disposing)
     {
-        if (A_1)
+        if (disposing)
         {
             base_clear();
         }

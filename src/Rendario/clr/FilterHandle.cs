@@ -24,10 +24,10 @@ using System.Runtime.Versioning;
     {
     }
     [HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose(bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
       // The handle is released only on explicit disposal, not from a finalizer.
-      if (A_0)
+      if (disposing)
       {
         m_pp.Dispose();
       }

@@ -35,9 +35,9 @@ using static Module1;
       m_p = null;
     }
     [HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose(bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         Release();
         return;

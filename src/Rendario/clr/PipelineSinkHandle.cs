@@ -23,9 +23,9 @@ using System.Runtime.Versioning;
     {
     }
     [HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose(bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         m_pp.Dispose();
       }
@@ -39,23 +39,23 @@ using System.Runtime.Versioning;
     [SpecialName()]
     unsafe public PipelineSinkHandle op_Assign(PipelineLib.IPipelineSink* p)
     {
-      PipelineSinkHandle gVar = new PipelineSinkHandle(p);
+      PipelineSinkHandle tmp = new PipelineSinkHandle(p);
       bool flag = false;
       try
       {
-        // After this, this holder has p and gVar has the old pointer.
-        gVar.Swap(this);
+        // After this, this holder has p and tmp has the old pointer.
+        tmp.Swap(this);
         flag = true;
       }
       finally
       {
         if (!flag)
         {
-          gVar.Dispose();
+          tmp.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.
-      gVar.Dispose();
+      tmp.Dispose();
       GC.KeepAlive(this);
       return this;
     }

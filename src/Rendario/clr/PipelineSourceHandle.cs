@@ -24,9 +24,9 @@ using System.Runtime.Versioning;
     {
     }
     [HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose(bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         m_pp.Dispose();
       }
@@ -40,24 +40,24 @@ using System.Runtime.Versioning;
     [SpecialName()]
     unsafe public PipelineSourceHandle op_Assign(PipelineLib.IPipelineSource* p)
     {
-      PipelineSourceHandle kVar = new PipelineSourceHandle(p);
+      PipelineSourceHandle tmp = new PipelineSourceHandle(p);
       bool flag = false;
       try
       {
-        // After this, this holder has p and kVar has the old pointer, which is the one released
+        // After this, this holder has p and tmp has the old pointer, which is the one released
         // below.
-        kVar.Swap(this);
+        tmp.Swap(this);
         flag = true;
       }
       finally
       {
         if (!flag)
         {
-          kVar.Dispose();
+          tmp.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.
-      kVar.Dispose();
+      tmp.Dispose();
       GC.KeepAlive(this);
       return this;
     }

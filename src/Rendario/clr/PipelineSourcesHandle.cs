@@ -23,9 +23,9 @@ using System.Runtime.Versioning;
     {
     }
     [HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose(bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
-      if (A_0)
+      if (disposing)
       {
         m_pp.Dispose();
       }
@@ -39,24 +39,24 @@ using System.Runtime.Versioning;
     [SpecialName()]
     unsafe public PipelineSourcesHandle op_Assign(PipelineLib.IPipelineSources* p)
     {
-      PipelineSourcesHandle mVar = new PipelineSourcesHandle(p);
+      PipelineSourcesHandle tmp = new PipelineSourcesHandle(p);
       bool flag = false;
       try
       {
-        // After this, this holder has p and mVar has the old pointer, which is the one released
+        // After this, this holder has p and tmp has the old pointer, which is the one released
         // below.
-        mVar.Swap(this);
+        tmp.Swap(this);
         flag = true;
       }
       finally
       {
         if (!flag)
         {
-          mVar.Dispose();
+          tmp.Dispose();
         }
       }
       // Frees the old pointer, or nothing if this holder was empty.
-      mVar.Dispose();
+      tmp.Dispose();
       GC.KeepAlive(this);
       return this;
     }

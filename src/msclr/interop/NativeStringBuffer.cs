@@ -18,10 +18,10 @@ using System;
       GC.KeepAlive(this);
     }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-    protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
       // Both branches free the same buffer, so disposing and finalizing take the same action.
-      if (A_0)
+      if (disposing)
       {
         Module1.delete_array(_ptr);
         GC.KeepAlive(this);

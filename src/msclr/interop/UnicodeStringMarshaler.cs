@@ -34,10 +34,10 @@ using static Module1;
         }
 
         [HandleProcessCorruptedStateExceptions()]
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
           // Disposing and finalizing both free the unmanaged copy.
-          if (A_0)
+          if (disposing)
             Free();
           else
             Free();

@@ -85,11 +85,11 @@ using PipelineLib;
       public int frameNumber;
       public bool endOfFrame;
 
-      public ImageDataChangedEventArgs(Rectangle A_0, int A_1, [MarshalAs(UnmanagedType.U1)] bool A_2)
+      public ImageDataChangedEventArgs(Rectangle changedRectangle, int frameNumber, [MarshalAs(UnmanagedType.U1)] bool endOfFrame)
       {
-        changedRectangle = A_0;
-        frameNumber = A_1;
-        endOfFrame = A_2;
+        this.changedRectangle = changedRectangle;
+        this.frameNumber = frameNumber;
+        this.endOfFrame = endOfFrame;
       }
     }
 
@@ -146,12 +146,12 @@ using PipelineLib;
       public int frameNumber;
       public bool endOfFrame;
 
-      public PatternPixelEventArgs(int A_0, Point A_1, int A_2, [MarshalAs(UnmanagedType.U1)] bool A_3)
+      public PatternPixelEventArgs(int pixelValue, Point coordinate, int frameNumber, [MarshalAs(UnmanagedType.U1)] bool endOfFrame)
       {
-        pixelValue = A_0;
-        coordinate = A_1;
-        frameNumber = A_2;
-        endOfFrame = A_3;
+        this.pixelValue = pixelValue;
+        this.coordinate = coordinate;
+        this.frameNumber = frameNumber;
+        this.endOfFrame = endOfFrame;
       }
     }
 
@@ -239,11 +239,11 @@ using PipelineLib;
     }
 
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       // The sink is disposed first, then the pipeline sink, then the filter. The nested finally
       // blocks make sure each later step still runs if an earlier one throws.
-      if (A_0)
+      if (disposing)
         try { m_pSink.Dispose(); }
         finally
         {

@@ -44,10 +44,10 @@ using Rendario.clr;
     {
     }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
       // Native handles are freed only on explicit disposal, not from a finalizer.
-      if (A_0)
+      if (disposing)
       {
         m_pIGITPipelineSource.Dispose();
       }

@@ -33,11 +33,11 @@ using Rendario.clr;
     {
     }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-    protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
       // Native handles are freed only on explicit disposal, not from a finalizer, so forgetting
       // Dispose leaves them held.
-      if (A_0)
+      if (disposing)
       {
         m_pIGITPipelineSources.Dispose();
       }
