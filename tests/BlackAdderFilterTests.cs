@@ -76,7 +76,7 @@ public class BlackAdderFilterTests
   {
     using var filter = new BlackAdderFilter();
     var e = Assert.Throws<COMException>(() => filter.ImageDataChanged -= (s, e) => { });
-    Assert.Equal(unchecked((int)0x80040200), e.HResult);
+    Assert.Equal(Engine.CONNECT_E_NOCONNECTION, e.HResult);
   }
 
   [Fact]
